@@ -1,0 +1,19 @@
+namespace TORTEZA.SysMessagingItems
+{
+    public class ClientRequest
+    {
+        /// <summary>
+        /// Every command name starts with a colon; the casing differs between names, so comparisons
+        /// must match exactly.
+        /// </summary>
+        public const string INDEX = ":INDEX";
+        public const string RESET = ":ResetVariables";
+        public const string LOAD_DLL = ":LoadDll";
+        public const string SEARCH = ":Search";
+        public const string CREATE = ":CreateInstance";
+        public const string IS_INSTANTIATED = ":IsSearchObjectInstantiated";
+        public const string GETLIST_OF_FIELDS = ":GetListOfFieldsForIndexing";
+        public const string GETLIST_FROM_XML = ":GetDllNameAndCategoryFromXmlFile";
+        public const string PARAMS = ":PARAMS";
+    }
+}
