@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 
 namespace Office_365_Import.Classes
 {

@@ -1,7 +1,21 @@
-using TORTEZA.Writer.SysWriterCommon;
+using static TORTEZA.Writer.SysWriterCommon;
 using System;
 namespace Office_365_Import.Classes
 {
+    public enum Choice { OK, YESNO }
+
+    public enum IconType { INFORMATION, QUESTION }
+
+    public enum Source { PST }
+
+    public enum Target { OFFICE365 }
+
+    /// <summary>
+    /// Indices of the two top levels of a folder path after the file name: the PST's root folder
+    /// and the folder above the user's folders.
+    /// </summary>
+    public enum FolderCount { ACTUAL_PST_ROOT = 1, TOP_MOST_USER_FOLDER = 2 }
+
     /// <summary>
     /// Column names of the per-account imported-item table.
     /// </summary>

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Writer;
+using CreateParams = TORTEZA.Writer.CreateParams;
 using System.Reflection;
 using System.IO;
 using TORTEZA.SysMessagingItems;
 using Office_365_Import.Classes;
 using log4net;
-using Office_365_Import.Properties;
 using System.Threading;
 using System.Collections.Concurrent;
 using System.ComponentModel;
@@ -1270,7 +1270,7 @@ namespace Office_365_Import.Model
 
                 // Only the mailbox target fills in the writer arguments; for another target
                 // oArgs[0] stays null when passed to GetWriter.
-                if (this.m_TargetType == Target.O365)
+                if (this.m_TargetType == Target.OFFICE365)
                 {
                     SysWriterCommon.CreateMailboxWriterParams o365MailboxParams = new SysWriterCommon.CreateMailboxWriterParams();
 

@@ -1,5 +1,4 @@
 using log4net;
-using Microsoft.Exchange.WebServices.Autodiscover;
 using Microsoft.Exchange.WebServices.Data;
 using Office_365_Import.Classes;
 using Office_365_Import.Views;

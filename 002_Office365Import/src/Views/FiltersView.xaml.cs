@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using Microsoft.Exchange.WebServices.Data;
 using Office_365_Import.Classes;
 using Office_365_Import.Presenter;
-using MailExaminerCommon;
 
 
 namespace Office_365_Import.Views
