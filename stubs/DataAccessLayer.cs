@@ -28,6 +28,10 @@ namespace PrinoVex.Archiving.Engine
             }
         }
 
+        /// <summary>
+        /// Runs the query as given; its first value comes back in p_objResult. Gives 0, and an
+        /// error throws to the caller.
+        /// </summary>
         public int ExecuteScalar(StringBuilder p_strQuery, out object p_objResult)
         {
             using (SqliteConnection objConnection = Open())

@@ -47,12 +47,12 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public void AutodiscoverUrl(string emailAddress, AutodiscoverRedirectionUrlValidationCallback validateRedirectionUrlCallback)
         {
-            string strDomain = emailAddress.Substring(emailAddress.IndexOf('@') + 1);
-            if (emailAddress.IndexOf('@') < 0 || strDomain.Length == 0)
+            int iAt = emailAddress.IndexOf('@');
+            if (iAt < 0 || iAt == emailAddress.Length - 1)
             {
                 throw new FormatException("No domain in the address: " + emailAddress);
             }
-            Url = new UriBuilder(Uri.UriSchemeHttps, strDomain).Uri;
+            Url = new UriBuilder(Uri.UriSchemeHttps, emailAddress.Substring(iAt + 1)).Uri;
         }
     }
 
