@@ -77,7 +77,7 @@ namespace Office_365_Import
         /// </summary>
         private void MainForm_Closing(object sender, CancelEventArgs e)
         {
-            if (m_objExportView != null && Content == m_objExportView && !m_IsExportingCompleted
+            if (Content == m_objExportView && !m_IsExportingCompleted
                 && Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.APPLICATION_CLOSE_WARNING, Choice.YESNO, IconType.QUESTION) == System.Windows.Forms.DialogResult.No)
             {
                 e.Cancel = true;
