@@ -9,7 +9,7 @@ namespace Office365Import.Tests
     public class FolderReportTests : IDisposable
     {
         private readonly string m_strFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        private const string PST = @"C:\PST\user1.pst";
+        private const string PST = @"C:\PST\Jürgen.pst";
         private const string USER = "user1@example.com";
 
         public FolderReportTests()
@@ -53,6 +53,9 @@ namespace Office365Import.Tests
             first.AddRow("F1", @"\Inbox", USER, 1, 0, 0);
             first.UpdateCount("F1", 0, 1, 0, "M1", ItemType.MAIL);
             first.SaveFolderReport();
+
+            // A fresh import of a file whose name differs only in a non-ASCII letter has a list of its own.
+            new FoldExportReport(Path.Combine(m_strFolder, "other.csv"), @"C:\PST\Jörgen.pst", USER, m_strFolder, false).SaveFolderReport();
 
             FoldExportReport incremental = CreateReport("incremental", true);
             incremental.AddFolderEntry("F1");

@@ -6,7 +6,7 @@ namespace Office_365_Import.Classes
     /// Progress row for one imported file. The counters and ProgressValue raise PropertyChanged
     /// only when their value actually changes.
     /// </summary>
-    public class ExportViewRecord
+    public class ExportViewRecord : INotifyPropertyChanged
     {
         int f_mails;
         int f_cal;

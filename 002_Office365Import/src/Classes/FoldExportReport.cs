@@ -217,9 +217,9 @@ namespace Office_365_Import.Classes
 
                 MD5 md5Hasher = MD5.Create();
 
-                // ASCII turns non-ASCII characters into '?', so two paths that differ only in
-                // those characters get the same hash.
-                byte[] data = Encoding.ASCII.GetBytes(p_strKeyCode);
+                // UTF-8 keeps non-ASCII characters apart, and gives the same bytes as ASCII for
+                // an ASCII path, so existing tables keep their names.
+                byte[] data = Encoding.UTF8.GetBytes(p_strKeyCode);
 
                 byte[] buffer = md5Hasher.ComputeHash(data);
 

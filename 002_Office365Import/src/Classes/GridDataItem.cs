@@ -108,14 +108,13 @@ namespace Office_365_Import.Classes
                 if (handler != null)
                 {
                     handler(this, new PropertyChangedEventArgs(name));
+                }
 
-                    // Raised only when PropertyChanged has a subscriber. Without a bound handler,
-                    // eveCredentialUpdated is never raised, even when a credential changes.
-                    if(name == "Office365UserID" || name == "Password")
-                    {
-                        if (eveCredentialUpdated != null)
-                            eveCredentialUpdated(this);
-                    }
+                // Raised whether or not PropertyChanged has a subscriber.
+                if(name == "Office365UserID" || name == "Password")
+                {
+                    if (eveCredentialUpdated != null)
+                        eveCredentialUpdated(this);
                 }
             }
             catch (Exception)

@@ -27,10 +27,13 @@ namespace Office_365_Import.Classes
                 objAlertParams.Message = p_strMessage;
                 objAlertParams.ChoiceBtn = p_objChoice;
                 objAlertParams.ObjIconType = p_objIconType;
-                frmAlert = new AlertMessage();
-                frmAlert.SetFields(objAlertParams);
-                frmAlert.Text = p_strCaption;
-                frmAlert.ShowDialog();
+                // Disposed once closed; its DialogResult can still be read after that.
+                using (frmAlert = new AlertMessage())
+                {
+                    frmAlert.SetFields(objAlertParams);
+                    frmAlert.Text = p_strCaption;
+                    frmAlert.ShowDialog();
+                }
 
             }
             catch (Exception ex)

@@ -26,7 +26,7 @@ namespace Office_365_Import.Model
         ExportThreadParams m_objThreadData;
         O365ReaderManager m_objReaderMgr;
         O365WriterManager m_objWriterMgr;
-        Dictionary<String, Folder> m_objFolderDictionary;
+        ConcurrentDictionary<String, Folder> m_objFolderDictionary;
         bool m_IsDemoVersion;
         int m_iMailCnt;
         int m_iCalCnt;
@@ -82,7 +82,7 @@ namespace Office_365_Import.Model
         public Manager()
         {
             this.CLASS_NAME = this.GetType().Name;
-            this.m_objFolderDictionary = new Dictionary<String, Folder>();
+            this.m_objFolderDictionary = new ConcurrentDictionary<String, Folder>();
             this.m_CurrentFilePath = "";
             this.m_strMailboxName = "";
             this.m_strDestO365UserId = "";
@@ -101,7 +101,7 @@ namespace Office_365_Import.Model
         public Manager(Source p_SourceType, Target p_TargetType, bool p_IsDemoVersion)
         {
             this.CLASS_NAME = this.GetType().Name;
-            this.m_objFolderDictionary = new Dictionary<String, Folder>();
+            this.m_objFolderDictionary = new ConcurrentDictionary<String, Folder>();
             this.m_CurrentFilePath = "";
             this.m_strMailboxName = "";
             this.m_strDestO365UserId = "";
@@ -605,7 +605,7 @@ namespace Office_365_Import.Model
                 if (!m_objFolderDictionary.ContainsKey(objFolder.m_objFolderID.m_strFolderID))
                 {
                     objFolder.m_folderPath = objFolder.m_folderPath.TrimEnd('\\');
-                    m_objFolderDictionary.Add(objFolder.m_objFolderID.m_strFolderID, objFolder);
+                    m_objFolderDictionary.TryAdd(objFolder.m_objFolderID.m_strFolderID, objFolder);
                 }
 
                 //Folder report
@@ -785,7 +785,10 @@ namespace Office_365_Import.Model
                     return;
                 }
 
-                this.createFolderReport(destUserId);
+                if (!this.createFolderReport(destUserId))
+                {
+                    return;
+                }
                 
                 //Check Internet Connection 
                 if (!Helper.InternetConnection())
@@ -875,6 +878,14 @@ namespace Office_365_Import.Model
                     m_objFoldExportReport.SaveFolderReport();
                     m_objFoldExportReport = null;
                 }
+
+                // The early returns end the writer thread too; it is a foreground thread and
+                // would otherwise wait for good and keep the process alive.
+                m_IsStopWriterThread = true;
+                if (m_objWriterTrdResetEvent != null)
+                {
+                    m_objWriterTrdResetEvent.Set();
+                }
             }
         }
 
@@ -948,12 +959,13 @@ namespace Office_365_Import.Model
                 while( !this.m_IsStopWriterThread || m_objBlockingColl.Count > 0 )
                 {
                     // When the buffer is empty the thread sleeps on the event; every Add in the
-                    // item-found handler and the stop request in StartMigration set it, so neither
-                    // a new item nor a shutdown is missed for long.
+                    // item-found handler and the stop request in StartMigration set it. The event
+                    // is reset only after waking, and the loop then looks at the buffer and the
+                    // stop flag again, so a Set made after the check above is never lost.
                     if (m_objBlockingColl.Count <= 0)
                     {
-                        this.m_objWriterTrdResetEvent.Reset();
                         this.m_objWriterTrdResetEvent.WaitOne();
+                        this.m_objWriterTrdResetEvent.Reset();
                     }
                     else
                     {
@@ -964,6 +976,13 @@ namespace Office_365_Import.Model
                             // StartMigration drain the buffer.
                             if (objItem != null && !Helper.m_IsStop)
                             {
+                              // A fault in one item is logged and the loop goes on with the next,
+                              // so the buffer keeps draining and the reader is never left blocked.
+                              try
+                              {
+                                // An item whose folder is not in the dictionary gets no folder,
+                                // rather than the one of the item before it.
+                                objMegreFolder = null;
                                 objGenxMsgItem = (GenericMessageItem)objItem;
                                 // Dispatch is by the full type name in upper case, so a renamed or
                                 // moved item class falls through the switch and is skipped without
@@ -1182,6 +1201,12 @@ namespace Office_365_Import.Model
                                             break;
                                         }
                                 }
+                              }
+                              catch (Exception exp)
+                              {
+                                  m_objLogFile.Error(this.CLASS_NAME + "->" + strMethodName + ": " + exp.Message);
+                                  m_objLogFile.Error("Stack Trace: " + exp.StackTrace);
+                              }
                             }
                         }
                     }
@@ -1530,10 +1555,11 @@ namespace Office_365_Import.Model
         /// 
         /// </summary>
         /// <param name="p_strDestID"></param>
-        private void createFolderReport(String p_strDestID)
+        private bool createFolderReport(String p_strDestID)
         {
             String strReportPath = "";
             String FolderExpPath = "";
+            bool blResult = false;
 
             try
             {
@@ -1570,12 +1596,13 @@ namespace Office_365_Import.Model
 
                 //To create Fail report
                 m_objExportReport = null;
-                
+                blResult = true;
             }
             catch (Exception exp)
             {
                 m_objLogFile.Error(this.CLASS_NAME + " CreateFoderReport: ", exp);
             }
+            return blResult;
         }
 
         #endregion

@@ -331,7 +331,9 @@ namespace Office_365_Import.Model
                                 if (!string.IsNullOrEmpty(p_Version))
                                 {
                                     // check for Writer Name and version.
+                                    // An entry without a version attribute does not match.
                                     if ((nodWriter.Attributes[Office_365_Import.Classes.RdrWriXMlAttributes.Name].Value.ToLower() == p_WriterName.ToLower()) &&
+                                        (nodWriter.Attributes[Office_365_Import.Classes.RdrWriXMlAttributes.Version] != null) &&
                                         (nodWriter.Attributes[Office_365_Import.Classes.RdrWriXMlAttributes.Version].Value.ToLower() == p_Version.ToLower()))
                                     {
                                         p_FactoryClassName = nodWriter.Attributes[Office_365_Import.Classes.RdrWriXMlAttributes.ClassName].Value;

@@ -86,10 +86,10 @@ namespace Office_365_Import.Presenter
                             return status;
                         }
                         p_objFilters.EmailDateFilter = m_objSourceView.m_IsMailFilter;
-                        // The from date is set to 00:00:01 and the to date to 23:59:59 of the
-                        // chosen days, so a range from the 1st to the 3rd covers all three days
-                        // except the first second of the 1st.
-                        p_objFilters.EmailFrom = DateTime.Parse(m_objSourceView.m_MailFromDate.Date.ToShortDateString().Trim() + " 00:00:01");
+                        // The from date is set to 00:00:00 and the to date to 23:59:59 of the
+                        // chosen days, so a range from the 1st to the 3rd covers all three days,
+                        // an item at midnight on the 1st included.
+                        p_objFilters.EmailFrom = DateTime.Parse(m_objSourceView.m_MailFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
                         p_objFilters.EmailTo = DateTime.Parse(m_objSourceView.m_MailToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }
@@ -105,7 +105,7 @@ namespace Office_365_Import.Presenter
                             return status;
                         }
                         p_objFilters.CalendarDateFilter = m_objSourceView.m_IsCalFilter;
-                        p_objFilters.CalFrom = DateTime.Parse(m_objSourceView.m_CalFromDate.Date.ToShortDateString().Trim() + " 00:00:01");
+                        p_objFilters.CalFrom = DateTime.Parse(m_objSourceView.m_CalFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
                         p_objFilters.CalTo = DateTime.Parse(m_objSourceView.m_CalToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }
@@ -120,7 +120,7 @@ namespace Office_365_Import.Presenter
                             return status;
                         }
                         p_objFilters.TaskDateFilter = m_objSourceView.m_IsTaskFilter;
-                        p_objFilters.TaskFrom = DateTime.Parse(m_objSourceView.m_TaskFromDate.Date.ToShortDateString().Trim() + " 00:00:01");
+                        p_objFilters.TaskFrom = DateTime.Parse(m_objSourceView.m_TaskFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
                         p_objFilters.TaskTo = DateTime.Parse(m_objSourceView.m_TaskToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }

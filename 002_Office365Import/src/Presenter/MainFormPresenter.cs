@@ -183,17 +183,20 @@ namespace Office_365_Import.Presenter
                 m_objSourceView.m_objExportView.Dispatcher.Invoke(
                                     new UpdateCount(updatePercentage), 100, "", p_strFilePath);
 
-                // This loop runs on the caller's thread, not through the Dispatcher, unlike the
-                // progress update just above it.
-                foreach (ExportViewRecord exportViewRecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
+                // This loop runs through the Dispatcher too, like the progress update just above
+                // it, so the UI-bound records are only touched on the UI thread.
+                m_objSourceView.m_objExportView.Dispatcher.Invoke(new Action(() =>
                 {
-                    if (exportViewRecord.FilePath == p_strFilePath)
+                    foreach (ExportViewRecord exportViewRecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
                     {
-                        exportViewRecord.ProgressValue = 100;
-                        exportViewRecord.IsCompleted = true;
-                        break;
+                        if (exportViewRecord.FilePath == p_strFilePath)
+                        {
+                            exportViewRecord.ProgressValue = 100;
+                            exportViewRecord.IsCompleted = true;
+                            break;
+                        }
                     }
-                }
+                }));
             }
             catch (Exception ex)
             {

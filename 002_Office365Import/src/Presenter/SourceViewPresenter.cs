@@ -3,6 +3,7 @@ using Microsoft.Exchange.WebServices.Data;
 using Office_365_Import.Classes;
 using Office_365_Import.Views;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.IO;
@@ -143,17 +144,12 @@ namespace Office_365_Import.Presenter
                                 {
                                 }
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                // Only a sharing violation, detected by its English message text,
-                                // skips the file with an alert. Other open errors fall through and
-                                // the file is added anyway, and on a non-English system the
-                                // message check never matches.
-                                if (ex.Message.Contains("The process cannot access the file"))
-                                {
-                                    Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.CANNOT_ACCESS_FILE, Choice.OK, IconType.INFORMATION);
-                                    continue;
-                                }
+                                // Any open error, a sharing violation or a denied access in any
+                                // language, skips the file with an alert.
+                                Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.CANNOT_ACCESS_FILE, Choice.OK, IconType.INFORMATION);
+                                continue;
                             }
 
                             // Duplicates are found by exact, case-sensitive path comparison, so
@@ -212,9 +208,28 @@ namespace Office_365_Import.Presenter
                     if (FolderDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         string strFilePath = FolderDlg.SelectedPath;
-                        // The search covers all subfolders, so an inaccessible subfolder throws
-                        // and aborts the whole add, which is only logged.
-                        arrFilePaths = System.IO.Directory.GetFiles(FolderDlg.SelectedPath, "*.pst", System.IO.SearchOption.AllDirectories);
+                        // The search covers all subfolders, one at a time, so a subfolder that
+                        // cannot be read is skipped silently, like an unreadable file below,
+                        // and the rest are still added.
+                        List<string> lstFilePaths = new List<string>();
+                        Stack<string> stkFolders = new Stack<string>();
+                        stkFolders.Push(strFilePath);
+                        while (stkFolders.Count > 0)
+                        {
+                            string strFolder = stkFolders.Pop();
+                            try
+                            {
+                                lstFilePaths.AddRange(System.IO.Directory.GetFiles(strFolder, "*.pst"));
+                                foreach (string strSubFolder in System.IO.Directory.GetDirectories(strFolder))
+                                {
+                                    stkFolders.Push(strSubFolder);
+                                }
+                            }
+                            catch (Exception)
+                            {
+                            }
+                        }
+                        arrFilePaths = lstFilePaths.ToArray();
 
                         if (arrFilePaths != null && arrFilePaths.Length > 0)
                         {
@@ -289,21 +304,17 @@ namespace Office_365_Import.Presenter
                         {
                             try
                             {
-                                // This test opens the file with the default FileShare of None, so
-                                // it also fails if another process holds the file open for
-                                // reading. Errors other than the "cannot access" message are
-                                // ignored and the file is still accepted.
-                                using (FileStream fs = new FileStream(csvFileInfo.FullName, FileMode.Open))
+                                // The file is opened for reading, as ReadCSV reads it, so a
+                                // read-only file passes; any open error, a lock held by another
+                                // process in any language included, rejects it with an alert.
+                                using (FileStream fs = new FileStream(csvFileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
                                 {
                                 }
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                if (ex.Message.Contains("The process cannot access the file"))
-                                {
-                                    Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.CANNOT_ACCESS_FILE, Choice.OK, IconType.INFORMATION);
-                                    return ReturnValue; ;
-                                }
+                                Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.CANNOT_ACCESS_FILE, Choice.OK, IconType.INFORMATION);
+                                return ReturnValue; ;
                             }
 
                             p_strCSVFilePath = dlg.FileName;
@@ -377,7 +388,9 @@ namespace Office_365_Import.Presenter
                     // RemoveEmptyEntries drops blank cells, so a row with an empty field fails the
                     // count check rather than shifting columns. Fields are split on raw commas, so
                     // quoted values that contain commas are not supported.
-                    string[] words = line.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
+                    // An empty file has no header line; words then stays null and the file is
+                    // refused below.
+                    string[] words = line == null ? null : line.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
 
                     if (words != null && words.Count() == 3)
                     {
@@ -506,7 +519,7 @@ namespace Office_365_Import.Presenter
                     {
                         line = sr.ReadLine();
 
-                        string[] words = line.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
+                        string[] words = line == null ? null : line.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
 
                         // The admin header must have exactly two columns, so a three-column CSV
                         // with passwords is rejected in this mode.

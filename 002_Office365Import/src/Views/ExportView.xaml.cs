@@ -263,9 +263,16 @@ namespace Office_365_Import.Views
         {
             try
             {
-                // The result of the Yes/No prompt is not used, so neither answer changes anything.
-                Helper.ShowAlert(ResourceFile.APP_TITLE,
-                        ResourceFile.APPLICATION_CLOSE_WARNING, Choice.YESNO, IconType.QUESTION);
+                // Yes closes the application through the subscriber, if one exists; No changes
+                // nothing.
+                if (Helper.ShowAlert(ResourceFile.APP_TITLE,
+                        ResourceFile.APPLICATION_CLOSE_WARNING, Choice.YESNO, IconType.QUESTION) == DialogResult.Yes)
+                {
+                    if (eveCloseAppclication != null)
+                    {
+                        eveCloseAppclication();
+                    }
+                }
             }
             catch (Exception excep)
             {
@@ -324,13 +331,20 @@ namespace Office_365_Import.Views
 
                     if (saveDialog.ShowDialog() == DialogResult.OK)
                     {
-                        // exportToCSV swallows its own exceptions, so the success alert appears
-                        // even when the report could not be written.
-                        exportToCSV(saveDialog.FileName);
-
-                        Helper.ShowAlert(ResourceFile.APP_TITLE,
-                        ResourceFile.EXPORT_REPORT_SAVED_SUCCESSFULLY,
-                        Choice.OK, IconType.INFORMATION);
+                        // exportToCSV logs its own exceptions and returns false, so the success
+                        // alert appears only when the report was written.
+                        if (exportToCSV(saveDialog.FileName))
+                        {
+                            Helper.ShowAlert(ResourceFile.APP_TITLE,
+                            ResourceFile.EXPORT_REPORT_SAVED_SUCCESSFULLY,
+                            Choice.OK, IconType.INFORMATION);
+                        }
+                        else
+                        {
+                            Helper.ShowAlert(ResourceFile.APP_TITLE,
+                            ResourceFile.CANNOT_ACCESS_FILE,
+                            Choice.OK, IconType.INFORMATION);
+                        }
                     }
                 }
             }
@@ -345,25 +359,26 @@ namespace Office_365_Import.Views
         /// Exports the report to CSV
         /// </summary>
         /// <param name="p_strCSVFilePath">Path to save Report</param>
-        private void exportToCSV(string p_strCSVFilePath)
+        /// <returns>true when the whole report was written</returns>
+        private bool exportToCSV(string p_strCSVFilePath)
         {
             ArrayList arlHeaderName = null;
-            String strHeaderName = "";
+            String strHeaderName = ResourceFile.FILE_PATH + ",";
             String strReportData = "";
+            bool blnSaved = false;
 
             try
             {
                 // StreamWriter overwrites an existing file at the chosen path. Any write failure
-                // is logged here and never rethrown, so the caller cannot tell that it failed.
+                // is logged here and never rethrown; the result tells the caller.
                 using (StreamWriter objStreamWriter = new StreamWriter(p_strCSVFilePath))
                 {
                     arlHeaderName = new ArrayList();
 
                     foreach (DataGridColumn objCol in ExportViewDataGrid.Columns)
                     {      
-                        // Only the four count columns reach the header; Status is appended after
-                        // the loop. Each data row opens with the file path, which the header does
-                        // not name, so rows hold one more value than the header.
+                        // Only the four count columns reach the header after the file path;
+                        // Status is appended after the loop, so each row has a value per header.
                         if (objCol.Header.ToString() != "Progress" && objCol.Header.ToString() != "File Name")
                         {
                             strHeaderName = strHeaderName + objCol.Header + ",";
@@ -376,12 +391,10 @@ namespace Office_365_Import.Views
 
                     foreach (ExportViewRecord objExportReport in m_objExportViewDataGrid)
                     {
-                        // Every row starts with a single space and each value is followed by ", ".
-                        // A file with 3 mails and nothing else gives " C:\a.pst, 3, 0, 0, 0,
-                        // Stopped, ". Values are not quoted, so a path containing a comma adds an
-                        // extra field.
-                        strReportData = " ";
-                        strReportData = strReportData + objExportReport.FilePath + ", ";
+                        // The path is quoted, so a comma in it stays in its field, and each value
+                        // is followed by ", ". A file with 3 mails and nothing else gives
+                        // "C:\a.pst", 3, 0, 0, 0, Stopped, .
+                        strReportData = "\"" + objExportReport.FilePath + "\", ";
                         strReportData = strReportData + objExportReport.Mails.ToString() + ", ";
                         strReportData = strReportData + objExportReport.Calendars.ToString() + ", ";
                         strReportData = strReportData + objExportReport.Tasks.ToString() + ", ";
@@ -404,12 +417,14 @@ namespace Office_365_Import.Views
                         objStreamWriter.Flush();
                     }
                 }
+                blnSaved = true;
             }
             catch (Exception excep)
             {
                 m_objLogFile.Error(CLASS_NAME + "->exportToCSV: " + excep.Message);
                 m_objLogFile.Error("StackTrace: " + excep.StackTrace);
             }
+            return blnSaved;
         }
 
         /// <summary>

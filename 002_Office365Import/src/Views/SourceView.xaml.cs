@@ -291,8 +291,8 @@ namespace Office_365_Import.Views
         {
             try
             {
-                // The dialog is closed even if ProcessCSV threw, because DoWork swallows the
-                // exception and the completion handler still runs.
+                // The dialog is closed even if ProcessCSV threw, because DoWork catches and logs
+                // the exception and the completion handler still runs.
                 if (m_objPrecessing != null)
                 {
                     m_objPrecessing.Close();
@@ -310,8 +310,10 @@ namespace Office_365_Import.Views
                 // ProcessCSV runs on the worker thread, not the UI thread.
                 m_objPresenter.ProcessCSV((string)e.Argument);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_objLogFile.Error(CLASS_NAME + "-> f_BGAddCSVWorker_DoWork(): ", ex);
+                m_objLogFile.Error("StackTrace : " + ex.StackTrace);
             }
         }
 
@@ -747,9 +749,9 @@ namespace Office_365_Import.Views
 
             try
             {
-                // The grid index is used to index m_objListOfColl, so both are expected to list
-                // the rows in the same order.
-                l_intRowIndexUpdated = FilesDataGridView.Items.IndexOf(p_objItem);
+                // The index is taken from m_objListOfColl itself, which it indexes, because a
+                // sorted grid lists the rows in another order.
+                l_intRowIndexUpdated = m_objListOfColl.IndexOf(p_objItem);
 
                 if (chkIsOffice365Admin.IsChecked == true)
                 {
