@@ -55,12 +55,12 @@ namespace Office_365_Import.Model
         #endregion
 
         #region Delegates
-        public delegate void ExportCompleted(String p_UserID);
+        public delegate void ExportCompleted(String p_FilePath);
         public delegate void StopExplicitly(String p_UserID);
-        public delegate void UpdateCountDelegate(int p_MailCount, String p_ItemColName, String p_UserID);
+        public delegate void UpdateCountDelegate(int p_Count, String p_ItemColName, String p_FilePath);
         public delegate void UpdateFileRecord(String p_strFilePath, float p_SizeInMB);
-        public delegate void UpdatePercentageDel(int p_Percentage, String p_UserID);
-        public delegate void UpdateStatusDel(String p_UserID, String p_Status);
+        public delegate void UpdatePercentageDel(int p_Percentage, String p_FilePath);
+        public delegate void UpdateStatusDel(String p_FilePath, String p_Status);
         #endregion
 
         #region Events
@@ -647,17 +647,17 @@ namespace Office_365_Import.Model
         /// <summary>
         /// 
         /// </summary>
-        /// <param name="p_MailCount"></param>
+        /// <param name="p_Count"></param>
         /// <param name="p_ItemColName"></param>
-        /// <param name="p_UserID"></param>
-        private void UpdateCount(int p_MailCount, String p_ItemColName, String p_UserID)
+        /// <param name="p_FilePath"></param>
+        private void UpdateCount(int p_Count, String p_ItemColName, String p_FilePath)
         {
             String strMethodName = "UpdateCount";
             try
             {
                 if (this.eUpdateCount != null)
                 {
-                    this.eUpdateCount(p_MailCount, p_ItemColName, p_UserID);
+                    this.eUpdateCount(p_Count, p_ItemColName, p_FilePath);
                 }
             }
             catch (Exception exp)

@@ -205,7 +205,7 @@ namespace Office_365_Import.Presenter
             }
         }
 
-        private void m_objAppManager_eUpdateStatus(string p_UserID, string p_Status)
+        private void m_objAppManager_eUpdateStatus(string p_FilePath, string p_Status)
         {
             try
             {
@@ -258,12 +258,12 @@ namespace Office_365_Import.Presenter
             }
         }
 
-        private void m_objAppManager_eUpdatePercentage(int p_Percentage, string p_UserID)
+        private void m_objAppManager_eUpdatePercentage(int p_Percentage, string p_FilePath)
         {
             try
             {
                 m_objSourceView.m_objExportView.Dispatcher.Invoke(
-                                    new UpdateCount(updatePercentage), p_Percentage, "", p_UserID);
+                                    new UpdateCount(updatePercentage), p_Percentage, "", p_FilePath);
             }
             catch (Exception ex)
             {
@@ -272,12 +272,12 @@ namespace Office_365_Import.Presenter
             }
         }
 
-        private void m_objAppManager_eUpdateCount(int p_MailCount, string p_ItemColName, string p_UserID)
+        private void m_objAppManager_eUpdateCount(int p_Count, string p_ItemColName, string p_FilePath)
         {
             try
             {
                 m_objSourceView.m_objExportView.Dispatcher.Invoke(
-                                    new UpdateCount(updateCount), p_MailCount, p_ItemColName, p_UserID);
+                                    new UpdateCount(updateCount), p_Count, p_ItemColName, p_FilePath);
             }
             catch (Exception ex)
             {
@@ -289,11 +289,9 @@ namespace Office_365_Import.Presenter
         #region Update controls in Thread safe manner
 
         /// <summary>
-        /// Progress only moves forward: a value not greater than the current one is ignored. The
-        /// third argument is compared with FilePath despite its name, so callers must pass the file
-        /// path.
+        /// Progress only moves forward: a value not greater than the current one is ignored.
         /// </summary>
-        private void updatePercentage(int p_Percentage, string p_ItemColName, string p_UserID)
+        private void updatePercentage(int p_Percentage, string p_ItemColName, string p_FilePath)
         {
             try
             {
@@ -301,7 +299,7 @@ namespace Office_365_Import.Presenter
                 {
                     // For example, if a row is at 60, a report of 40 is dropped, while 100 from
                     // the completion callback always applies unless the row is already at 100.
-                    if (exportViewRecord.FilePath == p_UserID && exportViewRecord.ProgressValue < p_Percentage)
+                    if (exportViewRecord.FilePath == p_FilePath && exportViewRecord.ProgressValue < p_Percentage)
                     {
                         exportViewRecord.ProgressValue = p_Percentage;
                         m_objSourceView.m_objExportView.ExportViewDataGrid.Items.Refresh();
