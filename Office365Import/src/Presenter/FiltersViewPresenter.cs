@@ -20,16 +20,16 @@ namespace Office_365_Import.Presenter
 
         public static ILog m_objLogFile = LogManager.GetLogger("Office365Import");
         string CLASS_NAME;
-        FiltersView m_objSourceView;
+        FiltersView m_objFiltersView;
 
         #endregion Declarations
 
         #region Constructors
 
-        public FiltersViewPresenter(FiltersView p_objSourceView)
+        public FiltersViewPresenter(FiltersView p_objFiltersView)
         {
             CLASS_NAME = "FiltersViewPresenter";
-            m_objSourceView = p_objSourceView;
+            m_objFiltersView = p_objFiltersView;
         }
         #endregion Constructors
 
@@ -46,22 +46,22 @@ namespace Office_365_Import.Presenter
             bool status = false;
             try
             {
-                if (m_objSourceView.chkBoxMails.IsChecked.HasValue && m_objSourceView.chkBoxMails.IsChecked.Value)
+                if (m_objFiltersView.chkBoxMails.IsChecked.HasValue && m_objFiltersView.chkBoxMails.IsChecked.Value)
                     p_objFilters.MailSelected = true;
                 else
                     p_objFilters.MailSelected = false;
 
-                if (m_objSourceView.chkBoxCalendars.IsChecked.HasValue && m_objSourceView.chkBoxCalendars.IsChecked.Value)
+                if (m_objFiltersView.chkBoxCalendars.IsChecked.HasValue && m_objFiltersView.chkBoxCalendars.IsChecked.Value)
                     p_objFilters.CalendarSelected = true;
                 else
                     p_objFilters.CalendarSelected = false;
 
-                if (m_objSourceView.chkBoxTasks.IsChecked.HasValue && m_objSourceView.chkBoxTasks.IsChecked.Value)
+                if (m_objFiltersView.chkBoxTasks.IsChecked.HasValue && m_objFiltersView.chkBoxTasks.IsChecked.Value)
                     p_objFilters.TaskSelected = true;
                 else
                     p_objFilters.TaskSelected = false;
 
-                if (m_objSourceView.chkBoxContacts.IsChecked.HasValue && m_objSourceView.chkBoxContacts.IsChecked.Value)
+                if (m_objFiltersView.chkBoxContacts.IsChecked.HasValue && m_objFiltersView.chkBoxContacts.IsChecked.Value)
                     p_objFilters.ContactSelected = true;
                 else
                     p_objFilters.ContactSelected = false;
@@ -74,64 +74,64 @@ namespace Office_365_Import.Presenter
                     return status;
                 }
 
-                if (m_objSourceView.chkBoxMailFilter.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxMailFilter.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxMailFilter.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxMailFilter.IsChecked.Value)
                     {
                         // A ticked date filter needs a range set in the view; without one the user
                         // is alerted and false is returned.
-                        if (!m_objSourceView.m_IsMailFilter)
+                        if (!m_objFiltersView.m_IsMailFilter)
                         {
                             Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.SELECT_MAIL_FILTER, Choice.OK, IconType.INFORMATION);
                             return status;
                         }
-                        p_objFilters.EmailDateFilter = m_objSourceView.m_IsMailFilter;
+                        p_objFilters.EmailDateFilter = m_objFiltersView.m_IsMailFilter;
                         // The from date is set to 00:00:00 and the to date to 23:59:59 of the
                         // chosen days, so a range from the 1st to the 3rd covers all three days,
                         // an item at midnight on the 1st included.
-                        p_objFilters.EmailFrom = DateTime.Parse(m_objSourceView.m_MailFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
-                        p_objFilters.EmailTo = DateTime.Parse(m_objSourceView.m_MailToDate.Date.ToShortDateString().Trim() + " 23:59:59");
+                        p_objFilters.EmailFrom = DateTime.Parse(m_objFiltersView.m_MailFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
+                        p_objFilters.EmailTo = DateTime.Parse(m_objFiltersView.m_MailToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }
 
 
-                if (m_objSourceView.chkBoxCalFilter.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxCalFilter.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxCalFilter.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxCalFilter.IsChecked.Value)
                     {
-                        if (!m_objSourceView.m_IsCalFilter)
+                        if (!m_objFiltersView.m_IsCalFilter)
                         {
                             Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.SELECT_CAL_FILTER, Choice.OK, IconType.INFORMATION);
                             return status;
                         }
-                        p_objFilters.CalendarDateFilter = m_objSourceView.m_IsCalFilter;
-                        p_objFilters.CalFrom = DateTime.Parse(m_objSourceView.m_CalFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
-                        p_objFilters.CalTo = DateTime.Parse(m_objSourceView.m_CalToDate.Date.ToShortDateString().Trim() + " 23:59:59");
+                        p_objFilters.CalendarDateFilter = m_objFiltersView.m_IsCalFilter;
+                        p_objFilters.CalFrom = DateTime.Parse(m_objFiltersView.m_CalFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
+                        p_objFilters.CalTo = DateTime.Parse(m_objFiltersView.m_CalToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }
 
-                if (m_objSourceView.chkBoxTaskFilter.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxTaskFilter.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxTaskFilter.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxTaskFilter.IsChecked.Value)
                     {
-                        if (!m_objSourceView.m_IsTaskFilter)
+                        if (!m_objFiltersView.m_IsTaskFilter)
                         {
                             Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.SELECT_TASK_FILTER, Choice.OK, IconType.INFORMATION);
                             return status;
                         }
-                        p_objFilters.TaskDateFilter = m_objSourceView.m_IsTaskFilter;
-                        p_objFilters.TaskFrom = DateTime.Parse(m_objSourceView.m_TaskFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
-                        p_objFilters.TaskTo = DateTime.Parse(m_objSourceView.m_TaskToDate.Date.ToShortDateString().Trim() + " 23:59:59");
+                        p_objFilters.TaskDateFilter = m_objFiltersView.m_IsTaskFilter;
+                        p_objFilters.TaskFrom = DateTime.Parse(m_objFiltersView.m_TaskFromDate.Date.ToShortDateString().Trim() + " 00:00:00");
+                        p_objFilters.TaskTo = DateTime.Parse(m_objFiltersView.m_TaskToDate.Date.ToShortDateString().Trim() + " 23:59:59");
                     }
                 }
 
-                if (m_objSourceView.chkBoxIncludeFold.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxIncludeFold.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxIncludeFold.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxIncludeFold.IsChecked.Value)
                     {
-                        p_objFilters.IsIncludeFold = m_objSourceView.m_IsIncludeFolders;
+                        p_objFilters.IsIncludeFold = m_objFiltersView.m_IsIncludeFolders;
                         p_objFilters.IncludeFolderList = new List<string>();
-                        foreach (IncludeFolders includeFolder in m_objSourceView.m_ListofIncludFolders)
+                        foreach (IncludeFolders includeFolder in m_objFiltersView.m_ListofIncludFolders)
                         {
                             // Empty paths are skipped; if none remain the user is told to add an
                             // include folder and the settings are rejected.
@@ -171,25 +171,25 @@ namespace Office_365_Import.Presenter
                 }
                 // These options are only ever set to true here, so a value already true in
                 // p_objFilters stays true when the box is unticked.
-                if (m_objSourceView.chkBoxMaintainFoldHierarchy.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxMaintainFoldHierarchy.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxMaintainFoldHierarchy.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxMaintainFoldHierarchy.IsChecked.Value)
                     {
                         p_objFilters.IsMaintainFoldHierarchy = true;
                     }
                 }
 
-                if (m_objSourceView.chkBoxExcludDelItems.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxExcludDelItems.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxExcludDelItems.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxExcludDelItems.IsChecked.Value)
                     {
                         p_objFilters.IsExcludDelItems = true;
                     }
                 }
 
-                if (m_objSourceView.chkBoxExcludSentItems.IsChecked.HasValue)
+                if (m_objFiltersView.chkBoxExcludSentItems.IsChecked.HasValue)
                 {
-                    if (m_objSourceView.chkBoxExcludSentItems.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxExcludSentItems.IsChecked.Value)
                     {
                         p_objFilters.IsExcludSentItems = true;
                     }
@@ -198,7 +198,7 @@ namespace Office_365_Import.Presenter
                 // settings from being accepted.
                 try
                 {
-                    if (m_objSourceView.chkBoxIncrementalImport.IsChecked.HasValue && m_objSourceView.chkBoxIncrementalImport.IsChecked.Value)
+                    if (m_objFiltersView.chkBoxIncrementalImport.IsChecked.HasValue && m_objFiltersView.chkBoxIncrementalImport.IsChecked.Value)
                     {
                         p_objFilters.IsIncrementalImport = true;
                     }

@@ -24,7 +24,7 @@ namespace Office_365_Import.Presenter
 
         public static readonly ILog m_objLogFile = LogManager.GetLogger("Office365Import");
         string CLASS_NAME = "";
-        MainForm m_objSourceView;
+        MainForm m_objMainForm;
 
         Manager m_objAppManager;
         #endregion
@@ -32,7 +32,7 @@ namespace Office_365_Import.Presenter
         public MainFormPresenter(MainForm p_objView)
         {
             CLASS_NAME = "MainFormPresenter";
-            m_objSourceView = p_objView;
+            m_objMainForm = p_objView;
         }
 
         /// <summary>
@@ -53,8 +53,8 @@ namespace Office_365_Import.Presenter
                 objFilterOptions = (Office_365_Import.Classes.Filters)ObjectParams[0];
                 dtRecords = (DataTable)ObjectParams[1];
 
-                if (m_objSourceView.m_IsDemoVersion)
-                    m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                if (m_objMainForm.m_IsDemoVersion)
+                    m_objMainForm.m_objExportView.Dispatcher.Invoke(
                         new ShowPopupMessage(showPopupMsg), ResourceFile.DEMO_VERSION_LIMITATION);
 
                 //Register the Export view events once, so that they are not registered multiple times.
@@ -68,7 +68,7 @@ namespace Office_365_Import.Presenter
                     m_objAppManager = new Manager(
                                     Office_365_Import.Classes.Source.PST,
                                     Office_365_Import.Classes.Target.OFFICE365,
-                                    m_objSourceView.m_IsDemoVersion);
+                                    m_objMainForm.m_IsDemoVersion);
 
                     // These handlers are attached to each fresh Manager, so they are added once
                     // per file rather than accumulating on one instance.
@@ -110,10 +110,10 @@ namespace Office_365_Import.Presenter
                 // suppresses it.
                 if (!Helper.m_IsStop && isAllFilesImportCompleted())
                 {
-                    m_objSourceView.m_IsExportingCompleted = true;
-                    m_objSourceView.m_objExportView.Dispatcher.Invoke(new EnableButton(enableCloseButton));
-                    m_objSourceView.m_objExportView.Dispatcher.Invoke(new UpdateStatus(updateStatus), ResourceFile.COMPLETED);
-                    m_objSourceView.m_objExportView.Dispatcher.Invoke(new ShowPopupMessage(showPopupMsg),
+                    m_objMainForm.m_IsExportingCompleted = true;
+                    m_objMainForm.m_objExportView.Dispatcher.Invoke(new EnableButton(enableCloseButton));
+                    m_objMainForm.m_objExportView.Dispatcher.Invoke(new UpdateStatus(updateStatus), ResourceFile.COMPLETED);
+                    m_objMainForm.m_objExportView.Dispatcher.Invoke(new ShowPopupMessage(showPopupMsg),
                         ResourceFile.IMPORT_COMPLETED_SUCCESSFULLY);
                 }
             }
@@ -128,13 +128,13 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                m_objSourceView.m_objExportView.btnPause.IsEnabled = false;
-                m_objSourceView.m_objExportView.btnPause.Visibility = Visibility.Hidden;
-                m_objSourceView.m_objExportView.btnSaveReport.Visibility = Visibility.Visible;
-                m_objSourceView.m_objExportView.btnOK.IsEnabled = true;
-                m_objSourceView.m_objExportView.btnOK.Visibility = Visibility.Visible;
-                m_objSourceView.m_objExportView.btnStop.IsEnabled = false;
-                m_objSourceView.m_objExportView.btnStop.Visibility = Visibility.Hidden;
+                m_objMainForm.m_objExportView.btnPause.IsEnabled = false;
+                m_objMainForm.m_objExportView.btnPause.Visibility = Visibility.Hidden;
+                m_objMainForm.m_objExportView.btnSaveReport.Visibility = Visibility.Visible;
+                m_objMainForm.m_objExportView.btnOK.IsEnabled = true;
+                m_objMainForm.m_objExportView.btnOK.Visibility = Visibility.Visible;
+                m_objMainForm.m_objExportView.btnStop.IsEnabled = false;
+                m_objMainForm.m_objExportView.btnStop.Visibility = Visibility.Hidden;
             }
             catch (Exception ex)
             {
@@ -153,7 +153,7 @@ namespace Office_365_Import.Presenter
 
             try
             {
-                foreach (ExportViewRecord ovrecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
+                foreach (ExportViewRecord ovrecord in m_objMainForm.m_objExportView.m_objExportViewDataGrid)
                 {
                     if (!ovrecord.IsCompleted)
                     {
@@ -180,14 +180,14 @@ namespace Office_365_Import.Presenter
             try
             {
                 //To close marquee mode.
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                     new UpdateCount(updatePercentage), 100, "", p_strFilePath);
 
                 // This loop runs through the Dispatcher too, like the progress update just above
                 // it, so the UI-bound records are only touched on the UI thread.
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(new Action(() =>
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(new Action(() =>
                 {
-                    foreach (ExportViewRecord exportViewRecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
+                    foreach (ExportViewRecord exportViewRecord in m_objMainForm.m_objExportView.m_objExportViewDataGrid)
                     {
                         if (exportViewRecord.FilePath == p_strFilePath)
                         {
@@ -214,11 +214,11 @@ namespace Office_365_Import.Presenter
                 // only be closed, not resumed.
                 if (p_Status == ResourceFile.NETWORK_NOT_AVAILABLE)
                 {
-                    m_objSourceView.m_objExportView.Dispatcher.Invoke(new EnableButton(disablePauseButton));
+                    m_objMainForm.m_objExportView.Dispatcher.Invoke(new EnableButton(disablePauseButton));
 
                 }
 
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                     new UpdateStatus(updateStatus), p_Status);
             }
             catch (Exception ex)
@@ -232,11 +232,11 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                m_objSourceView.m_objExportView.btnPause.IsEnabled = false;
-                m_objSourceView.m_objExportView.btnStop.IsEnabled = false;
-                m_objSourceView.m_objExportView.btnStop.Visibility = Visibility.Hidden;
-                m_objSourceView.m_objExportView.btnOK.IsEnabled = true;
-                m_objSourceView.m_objExportView.btnOK.Visibility = Visibility.Visible;
+                m_objMainForm.m_objExportView.btnPause.IsEnabled = false;
+                m_objMainForm.m_objExportView.btnStop.IsEnabled = false;
+                m_objMainForm.m_objExportView.btnStop.Visibility = Visibility.Hidden;
+                m_objMainForm.m_objExportView.btnOK.IsEnabled = true;
+                m_objMainForm.m_objExportView.btnOK.Visibility = Visibility.Visible;
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                this.m_objSourceView.m_objExportView.lblMessage.Content = p_strStatus;
+                this.m_objMainForm.m_objExportView.lblMessage.Content = p_strStatus;
             }
             catch (Exception ex)
             {
@@ -262,7 +262,7 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                     new UpdateCount(updatePercentage), p_Percentage, "", p_FilePath);
             }
             catch (Exception ex)
@@ -276,7 +276,7 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                     new UpdateCount(updateCount), p_Count, p_ItemColName, p_FilePath);
             }
             catch (Exception ex)
@@ -295,14 +295,14 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                foreach (ExportViewRecord exportViewRecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
+                foreach (ExportViewRecord exportViewRecord in m_objMainForm.m_objExportView.m_objExportViewDataGrid)
                 {
                     // For example, if a row is at 60, a report of 40 is dropped, while 100 from
                     // the completion callback always applies unless the row is already at 100.
                     if (exportViewRecord.FilePath == p_FilePath && exportViewRecord.ProgressValue < p_Percentage)
                     {
                         exportViewRecord.ProgressValue = p_Percentage;
-                        m_objSourceView.m_objExportView.ExportViewDataGrid.Items.Refresh();
+                        m_objMainForm.m_objExportView.ExportViewDataGrid.Items.Refresh();
                         break;
                     }
                 }
@@ -323,7 +323,7 @@ namespace Office_365_Import.Presenter
         {
             try
             {
-                foreach (ExportViewRecord exportViewRecord in m_objSourceView.m_objExportView.m_objExportViewDataGrid)
+                foreach (ExportViewRecord exportViewRecord in m_objMainForm.m_objExportView.m_objExportViewDataGrid)
                 {
                     if (exportViewRecord.FilePath == p_FilePath)
                     {
@@ -349,7 +349,7 @@ namespace Office_365_Import.Presenter
                                 exportViewRecord.Mails = p_Count;
                                 break;
                         }
-                        m_objSourceView.m_objExportView.ExportViewDataGrid.Items.Refresh();
+                        m_objMainForm.m_objExportView.ExportViewDataGrid.Items.Refresh();
                         break;
                     }
                 }
@@ -374,7 +374,7 @@ namespace Office_365_Import.Presenter
             {
                 if (!string.IsNullOrEmpty(p_strMessage))
                 {
-                    m_objSourceView.m_objExportView.ShowPopupMessage(p_strMessage);
+                    m_objMainForm.m_objExportView.ShowPopupMessage(p_strMessage);
                 }
             }
             catch (Exception ex)
@@ -394,14 +394,14 @@ namespace Office_365_Import.Presenter
                  // Removing before adding keeps exactly one subscription per event even though
                  // Export may run several times on the same view; a delegate that was never added
                  // is removed without error.
-                 m_objSourceView.m_objExportView.evePauseProcess -= new Views.ExportView.StopProcess(m_objExportView_evePauseProcess);
-                m_objSourceView.m_objExportView.evePauseProcess += new Views.ExportView.StopProcess(m_objExportView_evePauseProcess);
+                 m_objMainForm.m_objExportView.evePauseProcess -= new Views.ExportView.StopProcess(m_objExportView_evePauseProcess);
+                m_objMainForm.m_objExportView.evePauseProcess += new Views.ExportView.StopProcess(m_objExportView_evePauseProcess);
 
-                m_objSourceView.m_objExportView.eveResumeProcess -= new Views.ExportView.StopProcess(m_objExportView_eveResumeProcess);
-                m_objSourceView.m_objExportView.eveResumeProcess += new Views.ExportView.StopProcess(m_objExportView_eveResumeProcess);
+                m_objMainForm.m_objExportView.eveResumeProcess -= new Views.ExportView.StopProcess(m_objExportView_eveResumeProcess);
+                m_objMainForm.m_objExportView.eveResumeProcess += new Views.ExportView.StopProcess(m_objExportView_eveResumeProcess);
 
-                m_objSourceView.m_objExportView.eveStopProcess -= new Views.ExportView.StopProcess(m_objExportView_eveStopProcess);
-                m_objSourceView.m_objExportView.eveStopProcess += new Views.ExportView.StopProcess(m_objExportView_eveStopProcess);
+                m_objMainForm.m_objExportView.eveStopProcess -= new Views.ExportView.StopProcess(m_objExportView_eveStopProcess);
+                m_objMainForm.m_objExportView.eveStopProcess += new Views.ExportView.StopProcess(m_objExportView_eveStopProcess);
 
             }
             catch (Exception)
@@ -429,8 +429,8 @@ namespace Office_365_Import.Presenter
             try
             {
                 m_objAppManager.StopReader(true);
-                m_objSourceView.m_IsExportingCompleted = true;
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_IsExportingCompleted = true;
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                                       new UpdateStatus(updateStatus), ResourceFile.STOPPED);
             }
             catch (Exception ex)
@@ -449,7 +449,7 @@ namespace Office_365_Import.Presenter
             try
             {
                 m_objAppManager.StopReader(false);
-                m_objSourceView.m_objExportView.Dispatcher.Invoke(
+                m_objMainForm.m_objExportView.Dispatcher.Invoke(
                                                     new UpdateStatus(updateStatus), ResourceFile.PAUSED);
             }
             catch (Exception)
