@@ -64,7 +64,7 @@ namespace Office_365_Import
             m_IsExportingCompleted = false;
             m_objExportView = new ExportView(m_objSelectedFiles);
             m_objExportView.eveContinueImporting += new ExportView.StopProcess(showSourceView);
-            m_objExportView.eveCloseAppclication += new ExportView.StopProcess(Close);
+            m_objExportView.eveCloseApplication += new ExportView.StopProcess(Close);
             Content = m_objExportView;
 
             Thread objExportThread = new Thread(new ParameterizedThreadStart(m_objPresenter.Export));

@@ -274,8 +274,8 @@ namespace Office_365_Import.Classes
             {
                 if (m_objImportedItemsColl.ContainsKey(p_strFolderID))
                 {
-                    string unqiecode = p_strItemID + "_" + p_strFolderID;
-                    DataRow[] drow = m_objImportedItemsColl[p_strFolderID].Select(TableFields.m_ItemID+"='"+ unqiecode + "'");
+                    string uniqueCode = p_strItemID + "_" + p_strFolderID;
+                    DataRow[] drow = m_objImportedItemsColl[p_strFolderID].Select(TableFields.m_ItemID+"='"+ uniqueCode + "'");
                     if (drow.Length > 0)
                     {
                         blnExists = true;

@@ -628,14 +628,14 @@ namespace Office_365_Import.Model
         /// <summary>
         /// 
         /// </summary>
-        /// <param name="p_iPercentatge"></param>
-        private void m_objReaderMgr_eveUpdatePercentage(int p_iPercentatge)
+        /// <param name="p_iPercentage"></param>
+        private void m_objReaderMgr_eveUpdatePercentage(int p_iPercentage)
         {
             try
             {
                 if (this.eUpdatePercentage != null)
                 {
-                    this.eUpdatePercentage(p_iPercentatge, this.m_CurrentFilePath);
+                    this.eUpdatePercentage(p_iPercentage, this.m_CurrentFilePath);
                 }
             }
             catch (Exception)
@@ -946,9 +946,9 @@ namespace Office_365_Import.Model
         {
             String strMethodName = "ProcessWriterThread";
             Object objItem = null;
-            GenericMessageItem objGenxMsgItem = null;
+            GenericMessageItem objGenericMsgItem = null;
             String strItemType = "";
-            Folder objMegreFolder = null;
+            Folder objMergeFolder = null;
             CreateParams createParams = new CreateParams();
             
             try
@@ -982,21 +982,21 @@ namespace Office_365_Import.Model
                               {
                                 // An item whose folder is not in the dictionary gets no folder,
                                 // rather than the one of the item before it.
-                                objMegreFolder = null;
-                                objGenxMsgItem = (GenericMessageItem)objItem;
+                                objMergeFolder = null;
+                                objGenericMsgItem = (GenericMessageItem)objItem;
                                 // Dispatch is by the full type name in upper case, so a renamed or
                                 // moved item class falls through the switch and is skipped without
                                 // an error.
-                                strItemType = objGenxMsgItem.GetType().ToString().ToUpperInvariant();
+                                strItemType = objGenericMsgItem.GetType().ToString().ToUpperInvariant();
 
                                 switch (strItemType)
                                 {
                                     case "TORTEZA.SYSMESSAGINGITEMS.MAIL":
                                         {
-                                            Mail objIMail = (Mail)objGenxMsgItem;
+                                            Mail objIMail = (Mail)objGenericMsgItem;
                                             if (m_objFolderDictionary.ContainsKey(objIMail.m_objMailID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objIMail.m_objMailID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objIMail.m_objMailID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objIMail;
@@ -1005,7 +1005,7 @@ namespace Office_365_Import.Model
                                                 // Mail already recorded as imported is skipped
                                                 // before writing; the temporary EML file is still
                                                 // removed so skipped items leave no files behind.
-                                                if (m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objIMail.m_objMailID.m_strMailID))
+                                                if (m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objIMail.m_objMailID.m_strMailID))
                                                 {
                                                     try
                                                     {
@@ -1027,13 +1027,13 @@ namespace Office_365_Import.Model
                                                 // when AddItem returns true; a failed write is
                                                 // reported through the writer's failure event
                                                 // instead.
-                                                if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                 {
                                                     m_iMailCnt++;
                                                     m_iFolderExportCount++;
                                                     m_lngExportedBytes += objIMail.Size;
                                                     this.UpdateCount(m_iMailCnt, "FinalRepMails", this.m_CurrentFilePath);
-                                                    m_objFoldExportReport.UpdateCount(objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIMail.m_objMailID.m_strMailID, ItemType.MAIL);
+                                                    m_objFoldExportReport.UpdateCount(objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIMail.m_objMailID.m_strMailID, ItemType.MAIL);
                                                 }
 
                                                 // The EML file is removed whether the write
@@ -1055,24 +1055,24 @@ namespace Office_365_Import.Model
 
                                     case "TORTEZA.SYSMESSAGINGITEMS.CONTACTITEM":
                                         {
-                                            ContactItem objIContact = (ContactItem)objGenxMsgItem;
+                                            ContactItem objIContact = (ContactItem)objGenericMsgItem;
 
                                             if (m_objFolderDictionary.ContainsKey(objIContact.Contact_ID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objIContact.Contact_ID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objIContact.Contact_ID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objIContact;
                                             {
-                                                if (!m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objIContact.Contact_ID.strContactID))
+                                                if (!m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objIContact.Contact_ID.strContactID))
                                                 {
-                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                     {
                                                         m_iContactCnt++;
                                                         m_iFolderExportCount++;
                                                         m_lngExportedBytes += objIContact.Size;
                                                         this.UpdateCount(m_iContactCnt, "FinalRepContacts", this.m_CurrentFilePath);
-                                                        m_objFoldExportReport.UpdateCount(objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIContact.Contact_ID.strContactID, ItemType.CONTACT);
+                                                        m_objFoldExportReport.UpdateCount(objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIContact.Contact_ID.strContactID, ItemType.CONTACT);
                                                     }
                                                 }
                                             }
@@ -1081,25 +1081,25 @@ namespace Office_365_Import.Model
 
                                     case "TORTEZA.SYSMESSAGINGITEMS.APPOINTMENTITEM":
                                         {
-                                            AppointmentItem objIAppointment = (AppointmentItem)objGenxMsgItem;
+                                            AppointmentItem objIAppointment = (AppointmentItem)objGenericMsgItem;
                                             
                                             if (m_objFolderDictionary.ContainsKey(objIAppointment.Appointment_ID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objIAppointment.Appointment_ID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objIAppointment.Appointment_ID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objIAppointment;
                                             {
 
-                                                if (!m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objIAppointment.Appointment_ID.strCalendarID))
+                                                if (!m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objIAppointment.Appointment_ID.strCalendarID))
                                                 {
-                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                     {
                                                         m_iCalCnt++;
                                                         m_iFolderExportCount++;
                                                         m_lngExportedBytes += objIAppointment.Size;
                                                         this.UpdateCount(m_iCalCnt, "FinalRepCalendars", this.m_CurrentFilePath);
-                                                        m_objFoldExportReport.UpdateCount( objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIAppointment.Appointment_ID.strCalendarID, ItemType.CALENDAR);
+                                                        m_objFoldExportReport.UpdateCount( objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIAppointment.Appointment_ID.strCalendarID, ItemType.CALENDAR);
                                                     }
                                                     // The ICS file is removed only when the item was not
                                                     // already imported; for an item skipped as imported
@@ -1115,24 +1115,24 @@ namespace Office_365_Import.Model
 
                                     case "TORTEZA.SYSMESSAGINGITEMS.TASKITEM":
                                         {
-                                            TaskItem objITask = (TaskItem)objGenxMsgItem;
+                                            TaskItem objITask = (TaskItem)objGenericMsgItem;
 
                                             if (m_objFolderDictionary.ContainsKey(objITask.Task_ID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objITask.Task_ID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objITask.Task_ID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objITask;
                                             {
-                                                if (!m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objITask.Task_ID.strTaskID))
+                                                if (!m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objITask.Task_ID.strTaskID))
                                                 {
-                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                     {
                                                         m_iTaskCnt++;
                                                         m_iFolderExportCount++;
                                                         m_lngExportedBytes += objITask.Size;
                                                         this.UpdateCount(m_iTaskCnt, "FinalRepTasks", this.m_CurrentFilePath);
-                                                        m_objFoldExportReport.UpdateCount( objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objITask.Task_ID.strTaskID, ItemType.TASK);
+                                                        m_objFoldExportReport.UpdateCount( objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objITask.Task_ID.strTaskID, ItemType.TASK);
                                                     }
                                                 }
                                             }
@@ -1141,24 +1141,24 @@ namespace Office_365_Import.Model
 
                                     case "TORTEZA.SYSMESSAGINGITEMS.JOURNALITEM":
                                         {
-                                            JournalItem objIJournal = (JournalItem)objGenxMsgItem;
+                                            JournalItem objIJournal = (JournalItem)objGenericMsgItem;
 
                                             if (m_objFolderDictionary.ContainsKey(objIJournal.Journal_ID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objIJournal.Journal_ID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objIJournal.Journal_ID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objIJournal;
                                             {
-                                                if (!m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objIJournal.Journal_ID.strJournalID))
+                                                if (!m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objIJournal.Journal_ID.strJournalID))
                                                 {
-                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                     {
                                                         m_iJournalCnt++;
                                                         m_iFolderExportCount++;
                                                         m_lngExportedBytes += objIJournal.Size;
                                                         this.UpdateCount(m_iJournalCnt, "FinalRepJournals", this.m_CurrentFilePath);
-                                                        m_objFoldExportReport.UpdateCount( objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIJournal.Journal_ID.strJournalID, ItemType.MAIL);
+                                                        m_objFoldExportReport.UpdateCount( objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIJournal.Journal_ID.strJournalID, ItemType.MAIL);
                                                     }
                                                 }
                                             }
@@ -1167,18 +1167,18 @@ namespace Office_365_Import.Model
 
                                     case "TORTEZA.SYSMESSAGINGITEMS.DISTLISTITEM":
                                         {
-                                            DistListItem objIDistList = (DistListItem)objGenxMsgItem;
+                                            DistListItem objIDistList = (DistListItem)objGenericMsgItem;
 
                                             if (m_objFolderDictionary.ContainsKey(objIDistList.DistList_ID.m_objFolderID.m_strFolderID))
                                             {
-                                                objMegreFolder = m_objFolderDictionary[objIDistList.DistList_ID.m_objFolderID.m_strFolderID];
+                                                objMergeFolder = m_objFolderDictionary[objIDistList.DistList_ID.m_objFolderID.m_strFolderID];
                                             }
 
                                             createParams.objGenericMsgItem = objIDistList;
                                             {
-                                                if (!m_objFoldExportReport.IsItemImported(objMegreFolder.m_objFolderID.m_strFolderID, objIDistList.DistList_ID.strDistributionListID))
+                                                if (!m_objFoldExportReport.IsItemImported(objMergeFolder.m_objFolderID.m_strFolderID, objIDistList.DistList_ID.strDistributionListID))
                                                 {
-                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMegreFolder, createParams))
+                                                    if (m_objWriterMgr.m_WriterObj.AddItem(objMergeFolder, createParams))
                                                     {
                                                         // Distribution lists are counted in the contact
                                                         // total and shown under the contacts label, so that
@@ -1187,7 +1187,7 @@ namespace Office_365_Import.Model
                                                         m_iFolderExportCount++;
                                                         m_lngExportedBytes += objIDistList.Size;
                                                         this.UpdateCount(m_iContactCnt, "FinalRepContacts", this.m_CurrentFilePath);
-                                                        m_objFoldExportReport.UpdateCount( objMegreFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIDistList.DistList_ID.strDistributionListID, ItemType.CONTACT);
+                                                        m_objFoldExportReport.UpdateCount( objMergeFolder.m_objFolderID.m_strFolderID, 0, 1, 0, objIDistList.DistList_ID.strDistributionListID, ItemType.CONTACT);
                                                     }
                                                 }
                                             }
@@ -1265,7 +1265,7 @@ namespace Office_365_Import.Model
                 oReaderargs[0] = o365Param;
                 oReaderargs[1] = "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}";
 
-                if (!this.m_objReaderMgr.IntializeReader(oReaderargs))
+                if (!this.m_objReaderMgr.InitializeReader(oReaderargs))
                 {
                     return blResult;
                 }

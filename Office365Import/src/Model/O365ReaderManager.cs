@@ -26,7 +26,7 @@ namespace Office_365_Import.Model
         public delegate void FolderCompletion(object p_obj);
         public delegate void FolderFound(object p_obj);
         public delegate void ItemFound(object p_obj);
-        public delegate void UpdatePercentage(int p_iPercentatge);
+        public delegate void UpdatePercentage(int p_iPercentage);
         string CLASS_NAME;
         public static ILog m_objLogFile = LogManager.GetLogger("ReaderManager");
 
@@ -60,9 +60,9 @@ namespace Office_365_Import.Model
         /// Returns true only when a reader was created and its events were hooked. Any exception is
         /// logged and gives false.
         /// </summary>
-        internal bool IntializeReader(Object[] p_ObjArr)
+        internal bool InitializeReader(Object[] p_ObjArr)
         {
-            string METHOD_NAME = "IntializeReader";
+            string METHOD_NAME = "InitializeReader";
 
             string reader_dll_path = "";
             string reader_factory_class_nm = "";
@@ -442,8 +442,8 @@ namespace Office_365_Import.Model
         /// <summary>
         /// This function handles the reader's percentage event; nothing is forwarded
         /// </summary>
-        /// <param name="p_iPercentatge"></param>
-        private void p_objReader_eGetPercentage(Int32 p_iPercentatge)
+        /// <param name="p_iPercentage"></param>
+        private void p_objReader_eGetPercentage(Int32 p_iPercentage)
         {
         }
 
@@ -537,7 +537,7 @@ namespace Office_365_Import.Model
             string METHOD_NAME = "p_objReader_eGetFolder";
             string strrefText = "";
             string strchkText = "";
-            char[] chrSeperator = { '\\' };
+            char[] chrSeparator = { '\\' };
             string strFolderPath = "";
             TORTEZA.SysMessagingItems.Folder objFolder = null;
 
@@ -547,7 +547,7 @@ namespace Office_365_Import.Model
 
                 // The path is split on backslashes with empty parts removed. For example,
                 // "\\A\B\C\D" gives four parts: A, B, C, D.
-                String[] arrFolderPath = objFolder.m_folderPath.Split(chrSeperator, StringSplitOptions.RemoveEmptyEntries);
+                String[] arrFolderPath = objFolder.m_folderPath.Split(chrSeparator, StringSplitOptions.RemoveEmptyEntries);
 
 
                 // Returning because if arrFolderPath count is 2 then it is IPM_ROOT folder so-
@@ -607,7 +607,7 @@ namespace Office_365_Import.Model
                 {
                     // Return deleted item folder - no need to process further
                     strrefText = "\\\\Deleted Items\\";
-                    String[] FolderPath = objFolder.m_folderPath.Split(chrSeperator, StringSplitOptions.RemoveEmptyEntries);
+                    String[] FolderPath = objFolder.m_folderPath.Split(chrSeparator, StringSplitOptions.RemoveEmptyEntries);
                     strFolderPath = "\\\\";
 
                     foreach (string str in FolderPath.Skip(3))
@@ -622,7 +622,7 @@ namespace Office_365_Import.Model
                 {
                     // Return Sent item folder - no need to process further
                     strrefText = "\\\\Sent Items\\";
-                    String[] FolderPath = objFolder.m_folderPath.Split(chrSeperator, StringSplitOptions.RemoveEmptyEntries);
+                    String[] FolderPath = objFolder.m_folderPath.Split(chrSeparator, StringSplitOptions.RemoveEmptyEntries);
                     strFolderPath = "\\\\";
 
                     foreach (string str in FolderPath.Skip(3))

@@ -26,7 +26,7 @@ namespace Office_365_Import.Views
         public event StopProcess evePauseProcess;
         public event StopProcess eveResumeProcess;
         public event StopProcess eveContinueImporting;
-        public event StopProcess eveCloseAppclication;
+        public event StopProcess eveCloseApplication;
         public event StopProcess eveStopProcess;
         public ExportView()
         {
@@ -268,9 +268,9 @@ namespace Office_365_Import.Views
                 if (Helper.ShowAlert(ResourceFile.APP_TITLE,
                         ResourceFile.APPLICATION_CLOSE_WARNING, Choice.YESNO, IconType.QUESTION) == DialogResult.Yes)
                 {
-                    if (eveCloseAppclication != null)
+                    if (eveCloseApplication != null)
                     {
-                        eveCloseAppclication();
+                        eveCloseApplication();
                     }
                 }
             }
@@ -305,9 +305,9 @@ namespace Office_365_Import.Views
                 {
                     // Any answer other than Yes closes the application through the subscriber, if
                     // one exists.
-                    if(eveCloseAppclication != null)
+                    if(eveCloseApplication != null)
                     { 
-                        eveCloseAppclication();
+                        eveCloseApplication();
                     }
                 }
             }

@@ -113,7 +113,7 @@ namespace Office_365_Import.Views
 
         #region functions
 
-        private Processing m_objPrecessing;
+        private Processing m_objProcessing;
 
         /// <summary>
         /// This function is called when the admin checkbox is checked or unchecked.
@@ -271,13 +271,13 @@ namespace Office_365_Import.Views
                     BackgroundWorker bgWorker = new BackgroundWorker();
                     bgWorker.DoWork += new DoWorkEventHandler(f_BGAddCSVWorker_DoWork);
                     bgWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(f_BGAddCSVWorker_RunWorkerCompleted);
-                    m_objPrecessing = new Processing();
+                    m_objProcessing = new Processing();
                     // The worker must be started before ShowDialog, because ShowDialog blocks this
                     // handler until f_BGAddCSVWorker_RunWorkerCompleted closes the dialog.
                     bgWorker.RunWorkerAsync(l_strFileName);
                     // The modal Processing window keeps the user from changing the grid or the
                     // mode while the CSV is read.
-                    m_objPrecessing.ShowDialog();
+                    m_objProcessing.ShowDialog();
                 }
             }
             catch (Exception ex)
@@ -293,9 +293,9 @@ namespace Office_365_Import.Views
             {
                 // The dialog is closed even if ProcessCSV threw, because DoWork catches and logs
                 // the exception and the completion handler still runs.
-                if (m_objPrecessing != null)
+                if (m_objProcessing != null)
                 {
-                    m_objPrecessing.Close();
+                    m_objProcessing.Close();
                 }
             }
             catch (Exception)
@@ -512,11 +512,11 @@ namespace Office_365_Import.Views
                         BGThreadParams l_objBGThreadParams = new BGThreadParams();
                         l_objBGThreadParams.O365AdminID = this.m_O365AdminID;
                         l_objBGThreadParams.Password = this.m_O365AdminPass;
-                        m_objPrecessing = new Processing();
+                        m_objProcessing = new Processing();
                         // As with the CSV load, the worker starts before ShowDialog blocks, and
                         // the completion handler closes the dialog.
                         l_objWorkerLogin.RunWorkerAsync(l_objBGThreadParams);
-                        m_objPrecessing.ShowDialog();                        
+                        m_objProcessing.ShowDialog();                        
                     }
                 }
 
@@ -533,7 +533,7 @@ namespace Office_365_Import.Views
             try
             {
                 // This closes the Processing dialog opened in btnLogin_Click.
-                m_objPrecessing.Close();
+                m_objProcessing.Close();
                 
             }
             catch (Exception ex)
@@ -640,7 +640,7 @@ namespace Office_365_Import.Views
         private void f_bgWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             BGThreadParams l_objThrdParam = null;
-            bool l_bosAuthenticated = false;
+            bool l_bIsAuthenticated = false;
             try
             {
                 l_objThrdParam = (BGThreadParams)e.Argument;
@@ -650,19 +650,19 @@ namespace Office_365_Import.Views
                 {
                     // Impersonation uses the stored admin credentials read at run time, not the
                     // password passed in the parameters.
-                    l_bosAuthenticated = m_objPresenter.AuthenticateO365Impersonation(m_O365AdminID, m_O365AdminPass, l_objThrdParam.O365UserID);
+                    l_bIsAuthenticated = m_objPresenter.AuthenticateO365Impersonation(m_O365AdminID, m_O365AdminPass, l_objThrdParam.O365UserID);
                 }
                 else
                 {
                     // Per-file mode checks the row's own user ID and password.
-                    l_bosAuthenticated = m_objPresenter.AuthenticateO365Credential(l_objThrdParam.O365UserID, l_objThrdParam.Password);
+                    l_bIsAuthenticated = m_objPresenter.AuthenticateO365Credential(l_objThrdParam.O365UserID, l_objThrdParam.Password);
                 }
 
                 BGThreadResults l_objResult = new BGThreadResults();
                 // The row index is returned so the completion handler can update the right row,
                 // since several checks may finish in any order.
                 l_objResult.intRowIndex = l_objThrdParam.intRowIndex;
-                l_objResult.IsAuthenticated = l_bosAuthenticated;
+                l_objResult.IsAuthenticated = l_bIsAuthenticated;
                 e.Result = l_objResult;
             }
             catch (Exception ex)
