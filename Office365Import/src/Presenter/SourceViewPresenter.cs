@@ -123,8 +123,8 @@ namespace Office_365_Import.Presenter
         /// </summary>
         public void AddFiles()
         {
-            GridDataItem p_objNewRecord = null;
-            ObservableCollection<GridDataItem> m_objMatchingRecords = null;
+            GridDataItem objNewRecord = null;
+            ObservableCollection<GridDataItem> objMatchingRecords = null;
             try
             {
                 using (OpenFileDialog dlg = new OpenFileDialog())
@@ -154,17 +154,17 @@ namespace Office_365_Import.Presenter
 
                             // Duplicates are found by exact, case-sensitive path comparison, so
                             // the same file chosen with different casing is listed twice.
-                            m_objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == file select x);
-                            if (m_objMatchingRecords.Count == 0)
+                            objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == file select x);
+                            if (objMatchingRecords.Count == 0)
                             {
-                                p_objNewRecord = new GridDataItem();
-                                p_objNewRecord.FilePath = file;
-                                p_objNewRecord.IsSelected = true;
+                                objNewRecord = new GridDataItem();
+                                objNewRecord.FilePath = file;
+                                objNewRecord.IsSelected = true;
                                 // Every row subscribes to the view's update handler so that later
                                 // credential edits reach the view; rows added by any path here
                                 // must keep this subscription.
-                                p_objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
-                                m_objSourceView.m_objListOfColl.Add(p_objNewRecord);
+                                objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
+                                m_objSourceView.m_objListOfColl.Add(objNewRecord);
                             }
                             else
                                 bAlreadyAdded = true;
@@ -185,9 +185,9 @@ namespace Office_365_Import.Presenter
             }
             finally
             {
-                if (m_objMatchingRecords != null)
+                if (objMatchingRecords != null)
                 {
-                    m_objMatchingRecords = null;
+                    objMatchingRecords = null;
                 }
             }
         }
@@ -198,8 +198,8 @@ namespace Office_365_Import.Presenter
         public void AddFolder()
         {
             string[] arrFilePaths = null;
-            GridDataItem p_objNewRecord = null;
-            ObservableCollection<GridDataItem> m_objMatchingRecords = null;
+            GridDataItem objNewRecord = null;
+            ObservableCollection<GridDataItem> objMatchingRecords = null;
             try
             {
                 using (FolderBrowserDialog FolderDlg = new FolderBrowserDialog())
@@ -248,14 +248,14 @@ namespace Office_365_Import.Presenter
                                     continue;
                                 }
 
-                                m_objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == file select x);
-                                if (m_objMatchingRecords.Count == 0)
+                                objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == file select x);
+                                if (objMatchingRecords.Count == 0)
                                 {
-                                    p_objNewRecord = new GridDataItem();
-                                    p_objNewRecord.FilePath = file;
-                                    p_objNewRecord.IsSelected = true;
-                                    p_objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
-                                    m_objSourceView.m_objListOfColl.Add(p_objNewRecord);
+                                    objNewRecord = new GridDataItem();
+                                    objNewRecord.FilePath = file;
+                                    objNewRecord.IsSelected = true;
+                                    objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
+                                    m_objSourceView.m_objListOfColl.Add(objNewRecord);
                                 }
                             }
                         }
@@ -269,9 +269,9 @@ namespace Office_365_Import.Presenter
             }
             finally
             {
-                if (m_objMatchingRecords != null)
+                if (objMatchingRecords != null)
                 {
-                    m_objMatchingRecords = null;
+                    objMatchingRecords = null;
                 }
             }
         }
@@ -314,7 +314,7 @@ namespace Office_365_Import.Presenter
                             catch (Exception)
                             {
                                 Helper.ShowAlert(ResourceFile.APP_TITLE, ResourceFile.CANNOT_ACCESS_FILE, Choice.OK, IconType.INFORMATION);
-                                return ReturnValue; ;
+                                return ReturnValue;
                             }
 
                             p_strCSVFilePath = dlg.FileName;
@@ -375,8 +375,8 @@ namespace Office_365_Import.Presenter
         {
             String line;
             char[] splitChars = { ',' };
-            GridDataItem p_objNewRecord = null;
-            ObservableCollection<GridDataItem> m_objMatchingRecords = null;
+            GridDataItem objNewRecord = null;
+            ObservableCollection<GridDataItem> objMatchingRecords = null;
             int i = 0;
 
             try
@@ -441,32 +441,32 @@ namespace Office_365_Import.Presenter
                                 continue;
                             }
 
-                            m_objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == office365Details[0].Trim() select x);
-                            if (m_objMatchingRecords.Count == 0)
+                            objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == office365Details[0].Trim() select x);
+                            if (objMatchingRecords.Count == 0)
                             {
-                                p_objNewRecord = new GridDataItem();
-                                p_objNewRecord.IsSelected = true;
-                                p_objNewRecord.FilePath = office365Details[0].Trim();
-                                p_objNewRecord.Office365UserID = office365Details[1].Trim();
-                                p_objNewRecord.Password = office365Details[2].Trim();
+                                objNewRecord = new GridDataItem();
+                                objNewRecord.IsSelected = true;
+                                objNewRecord.FilePath = office365Details[0].Trim();
+                                objNewRecord.Office365UserID = office365Details[1].Trim();
+                                objNewRecord.Password = office365Details[2].Trim();
                                 // The completed-status icon is set before authentication runs, but
                                 // the row is only added if authentication succeeds. Freezing the
                                 // image lets it be created off the UI thread and then used by the
                                 // grid.
-                                p_objNewRecord.ImageFilePath = new BitmapImage(new Uri("pack://application:,,,/Office365Import;component/Resources/Complete.gif", UriKind.Absolute));
-                                p_objNewRecord.ImageFilePath.Freeze();
-                                p_objNewRecord.IsAuthenticated = true;
-                                p_objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
+                                objNewRecord.ImageFilePath = new BitmapImage(new Uri("pack://application:,,,/Office365Import;component/Resources/Complete.gif", UriKind.Absolute));
+                                objNewRecord.ImageFilePath.Freeze();
+                                objNewRecord.IsAuthenticated = true;
+                                objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
 
                                 // Only rows that pass a live login are added, so each row costs
                                 // one or two network round trips and the loop runs for as long as
                                 // those calls take.
-                                if (AuthenticateO365Credential(p_objNewRecord.Office365UserID, p_objNewRecord.Password))
+                                if (AuthenticateO365Credential(objNewRecord.Office365UserID, objNewRecord.Password))
                                 {
                                     // The row is added through the view's Dispatcher because the
                                     // bound ObservableCollection may only be changed on the UI
                                     // thread, which means this reader may run on a worker thread.
-                                    m_objSourceView.Dispatcher.Invoke(new AddCSVRecord(addCSVRecord), p_objNewRecord);
+                                    m_objSourceView.Dispatcher.Invoke(new AddCSVRecord(addCSVRecord), objNewRecord);
                                     i++;
                                 }
                             }
@@ -491,9 +491,9 @@ namespace Office_365_Import.Presenter
             }
             finally
             {
-                if (m_objMatchingRecords != null)
+                if (objMatchingRecords != null)
                 {
-                    m_objMatchingRecords = null;
+                    objMatchingRecords = null;
                 }
             }
         }
@@ -507,8 +507,8 @@ namespace Office_365_Import.Presenter
         {
             String line;
             char[] splitChars = { ',' };
-            GridDataItem p_objNewRecord = null;
-            ObservableCollection<GridDataItem> m_objMatchingRecords = null;
+            GridDataItem objNewRecord = null;
+            ObservableCollection<GridDataItem> objMatchingRecords = null;
             int i = 0;
 
             try
@@ -562,24 +562,24 @@ namespace Office_365_Import.Presenter
                                     continue;
                                 }
 
-                                m_objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == office365Details[0].Trim() select x);
-                                if (m_objMatchingRecords.Count == 0)
+                                objMatchingRecords = new ObservableCollection<GridDataItem>(from x in m_objSourceView.m_objListOfColl where x.FilePath == office365Details[0].Trim() select x);
+                                if (objMatchingRecords.Count == 0)
                                 {
-                                    p_objNewRecord = new GridDataItem();
-                                    p_objNewRecord.IsSelected = true;
-                                    p_objNewRecord.FilePath = office365Details[0].Trim();
-                                    p_objNewRecord.Office365UserID = office365Details[1].Trim();
-                                    p_objNewRecord.ImageFilePath = new BitmapImage(new Uri("pack://application:,,,/Office365Import;component/Resources/Complete.gif", UriKind.Absolute));
-                                    p_objNewRecord.ImageFilePath.Freeze();
-                                    p_objNewRecord.IsAuthenticated = true;
-                                    p_objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
+                                    objNewRecord = new GridDataItem();
+                                    objNewRecord.IsSelected = true;
+                                    objNewRecord.FilePath = office365Details[0].Trim();
+                                    objNewRecord.Office365UserID = office365Details[1].Trim();
+                                    objNewRecord.ImageFilePath = new BitmapImage(new Uri("pack://application:,,,/Office365Import;component/Resources/Complete.gif", UriKind.Absolute));
+                                    objNewRecord.ImageFilePath.Freeze();
+                                    objNewRecord.IsAuthenticated = true;
+                                    objNewRecord.eveCredentialUpdated += new GridDataItem.CredentialUpdated(m_objSourceView.FilesDataGridViewRowUpdated);
                                     
                                     // The admin ID and password are taken from view fields, not
                                     // from the text boxes, so they must be filled in before
                                     // ProcessCSV runs.
-                                    if (AuthenticateO365Impersonation(m_objSourceView.m_O365AdminID, m_objSourceView.m_O365AdminPass, p_objNewRecord.Office365UserID))
+                                    if (AuthenticateO365Impersonation(m_objSourceView.m_O365AdminID, m_objSourceView.m_O365AdminPass, objNewRecord.Office365UserID))
                                     {
-                                        m_objSourceView.Dispatcher.Invoke(new AddCSVRecord(addCSVRecord), p_objNewRecord);
+                                        m_objSourceView.Dispatcher.Invoke(new AddCSVRecord(addCSVRecord), objNewRecord);
                                         i++;
                                     }
                                 }
@@ -603,9 +603,9 @@ namespace Office_365_Import.Presenter
             }
             finally
             {
-                if (m_objMatchingRecords != null)
+                if (objMatchingRecords != null)
                 {
-                    m_objMatchingRecords = null;
+                    objMatchingRecords = null;
                 }
             }
         }
@@ -689,23 +689,23 @@ namespace Office_365_Import.Presenter
         /// Returns true only when the user/password pair resolves through autodiscover and can bind
         /// its own mailbox root. Empty input returns false without contacting the network.
         /// </summary>
-        public bool AuthenticateO365Credential(String p_strO365AdminId, String p_strPassword)
+        public bool AuthenticateO365Credential(String p_strO365UserId, String p_strPassword)
         {
             bool ReturnValue = false;
             ExchangeService service = null;
 
             try
             {
-                if (!string.IsNullOrEmpty(p_strO365AdminId) && !string.IsNullOrEmpty(p_strPassword))
+                if (!string.IsNullOrEmpty(p_strO365UserId) && !string.IsNullOrEmpty(p_strPassword))
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(RemoteCertificateValidationCallback);
 
                     service = new ExchangeService(ExchangeVersion.Exchange2013);
                     service.TraceEnabled = false;
                     service.EnableScpLookup = false;
-                    ExchangeCredentials credentials = new WebCredentials(p_strO365AdminId, p_strPassword);
+                    ExchangeCredentials credentials = new WebCredentials(p_strO365UserId, p_strPassword);
                     service.Credentials = credentials;
-                    service.AutodiscoverUrl(p_strO365AdminId, RedirectionUrlValidationCallback);
+                    service.AutodiscoverUrl(p_strO365UserId, RedirectionUrlValidationCallback);
 
                     if (service != null && service.Url != null)
                     {
