@@ -299,15 +299,11 @@ namespace Office_365_Import.Classes
         {
             bool blnExists = false;
             string strTableName = null;
-            string strSourceFile = "";
-            string strDestId = "";
             try
             {
                 m_objDBLayer = new DataAccessLayer();
-                strSourceFile = p_strSourceFilePath;
-                strDestId = p_strDestinationID;
                 m_DBPath = p_strDBPath;
-                strTableName = CreateMD5HashCode(strSourceFile + "_" + strDestId);
+                strTableName = CreateMD5HashCode(p_strSourceFilePath + "_" + p_strDestinationID);
                 if (!String.IsNullOrEmpty(strTableName))
                 {
                     m_TableName = "TBL_" + strTableName;
@@ -334,7 +330,7 @@ namespace Office_365_Import.Classes
                         {
                             string strSqlQuery = "DELETE FROM " + m_TableName;
                             Object objOut;
-                            int CurrentRecords = m_objDBLayer.ExecuteScalar(new StringBuilder(strSqlQuery), out objOut);
+                            m_objDBLayer.ExecuteScalar(new StringBuilder(strSqlQuery), out objOut);
                         }
                     }
                 }
@@ -378,7 +374,7 @@ namespace Office_365_Import.Classes
             {
                 Object objOut;
                 string strSqlQuery = "SELECT count(*) FROM sqlite_master WHERE type='table' AND name='" + m_TableName + "'";
-                int CurrentRecords = m_objDBLayer.ExecuteScalar(new StringBuilder(strSqlQuery), out objOut);
+                m_objDBLayer.ExecuteScalar(new StringBuilder(strSqlQuery), out objOut);
                 
                 int intCount = Convert.ToInt32(objOut);
                 if(intCount >0)

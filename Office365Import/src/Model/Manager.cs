@@ -1498,8 +1498,7 @@ namespace Office_365_Import.Model
             string strErrorCode = "";
             try
             {
-                int errno = p_ErrorCode;
-                switch (errno)
+                switch (p_ErrorCode)
                 {
                     // Network and web errors give the same text, and OTHERS, NO_ERROR and any
                     // unknown code all give "Completed".

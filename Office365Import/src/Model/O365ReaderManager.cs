@@ -204,7 +204,7 @@ namespace Office_365_Import.Model
                                 // Progress is the number of processed folders over all listed
                                 // folders. For example, with 4 listed folders the second processed
                                 // folder gives 2 / 4 * 100 = 50.
-                                Int32 iPer = (Int32)((float)iFolderCnt / (float)m_LstFolders.Count * 100);
+                                Int32 iPer = (Int32)((float)iFolderCnt / m_LstFolders.Count * 100);
 
                                 // 100 is held back as 99, so this loop never reports completion
                                 // itself; with 4 of 4 folders done, 99 is sent.
@@ -435,7 +435,6 @@ namespace Office_365_Import.Model
         /// <param name="p_ClsFolderCompletion"></param>
         private void p_objReader_eFolderItemsCompletion(ClsFolderCompletion p_ClsFolderCompletion)
         {
-            string METHOD_NAME = "p_objReader_eFolderItemsCompletion";
         }
 
 
@@ -523,7 +522,7 @@ namespace Office_365_Import.Model
                     eveItemFound(p_obj);
                 }
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
             }
         }
@@ -563,7 +562,7 @@ namespace Office_365_Import.Model
                     strFolderPath = "\\\\";
                     for (int iCount = 0; iCount < arrFolderPath.Length; iCount++)
                     {
-                        if (iCount == 1 || iCount == 2)
+                        if (iCount == (int)FolderCount.ACTUAL_PST_ROOT || iCount == (int)FolderCount.TOP_MOST_USER_FOLDER)
                         {
                             if (arrFolderPath[iCount] != ResourceFile.IPMROOT
                                 && arrFolderPath[iCount] != ResourceFile.TOP_OF_PERSONAL_FOLDERS
@@ -636,11 +635,11 @@ namespace Office_365_Import.Model
 
                 // Only folders that pass every enabled filter reach the list that StartPstScan
                 // later walks for item fetching.
-                m_LstFolders.Add((TORTEZA.SysMessagingItems.Folder)p_obj);
+                m_LstFolders.Add(objFolder);
 
                 if (eveFolderFound != null)
                 {
-                    eveFolderFound((object)p_obj);
+                    eveFolderFound(p_obj);
                 }
             }
             catch (System.Exception ex)
