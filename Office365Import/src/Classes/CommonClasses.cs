@@ -78,6 +78,6 @@ namespace Office_365_Import.Classes
     }
     public static class ReaderNames
     {
-        public static string NSFReader = "PSTReader";
+        public static string PSTReader = "PSTReader";
     }
 }

@@ -686,13 +686,13 @@ namespace Office_365_Import.Model
                         foreach (XmlNode objXmlDocNode in objXmlNodeList)
                         {
                             // The first node with the reader tag name that has Name, Dll and
-                            // ClassName attributes, and whose Name matches ReaderNames.NSFReader
+                            // ClassName attributes, and whose Name matches ReaderNames.PSTReader
                             // ignoring case, is used; later nodes are ignored.
                             if (objXmlDocNode != null && objXmlDocNode.Name.ToLower() == MessageClass.ReaderXMLTagName.ToLower()
                                 && objXmlDocNode.Attributes[RdrWriXMlAttributes.Name] != null
                                 && objXmlDocNode.Attributes[RdrWriXMlAttributes.Dll] != null
                                 && objXmlDocNode.Attributes[RdrWriXMlAttributes.ClassName] != null
-                                && objXmlDocNode.Attributes[RdrWriXMlAttributes.Name].Value.ToLower() == ReaderNames.NSFReader.ToLower())
+                                && objXmlDocNode.Attributes[RdrWriXMlAttributes.Name].Value.ToLower() == ReaderNames.PSTReader.ToLower())
                             {
                                 p_FactoryClassName = objXmlDocNode.Attributes[RdrWriXMlAttributes.ClassName].Value;
                                 p_DllName = objXmlDocNode.Attributes[RdrWriXMlAttributes.Dll].Value;
