@@ -689,12 +689,12 @@ namespace Office_365_Import.Model
         }
 
         /// <summary>
-        /// Calls ReaderStoped delegate
+        /// Calls ReaderStopped delegate
         /// </summary>
         /// <param name="p_UserID">User Id</param>
-        private void ReaderStoped(String p_UserID)
+        private void ReaderStopped(String p_UserID)
         {
-            String strMethodName = "ReaderStoped";
+            String strMethodName = "ReaderStopped";
             try
             {
                 if (this.eReaderStopped != null)
